@@ -1,0 +1,7 @@
+internal static class Start
+{
+  private static void Main()
+  {
+    _SmallBasicProgram._Main();
+  }
+}
