@@ -21,7 +21,6 @@ public class GameTests
     Assert.Contains(Position("balloon"), new[] { "50,110", "50,150" });
     Assert.Equal("480,40 500,30", Player());
     Win();
-    Assert.Equal("0", Field("missedbullets"));
   }
 
   [Fact]
@@ -32,6 +31,7 @@ public class GameTests
     Assert.All(places, place => Assert.StartsWith("50,", place));
     var resting = places.Where((place, i) => i > 0 && place == places[i - 1]).Distinct().ToList();
     Assert.True(resting.Count >= 2);
+    Assert.Contains(places, place => !resting.Contains(place));
     Assert.All(resting, place => Assert.Matches("^50,([3579]0|1[13579]0|2[13]0)$", place));
     Win();
   }
@@ -63,10 +63,9 @@ public class GameTests
     Assert.Equal("450,40", Position("bullet"));
     Shapes.Move(bullet, 35, 40);
     Until(() => Field("bullet") == "");
-    Assert.Equal("1", Field("missedbullets"));
     Press("space");
     Assert.Equal("480,40", Position("bullet"));
-    Win();
+    Win(1);
   }
 
   private static string Field(string name) => typeof(_SmallBasicProgram).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null).ToString();
@@ -113,9 +112,11 @@ public class GameTests
     Until(() => Field("hitballoon") == "False");
   }
 
-  // Fires, keeps the bullet on the balloon until the loop sees the hit, dismisses the message and
-  // closes the window.
-  private void Win()
+  private static Form Open(string title) => Application.OpenForms.Cast<Form>().Single(form => form.Text == title);
+
+  // Fires, keeps the bullet on the balloon until the loop sees the hit, reads the message (Mono's
+  // message box keeps it in msgbox_text), dismisses it and closes the window.
+  private void Win(int misses = 0)
   {
     Press("space");
     Until(() =>
@@ -124,9 +125,11 @@ public class GameTests
       return Field("hitballoon") == "True";
     });
     Xdotool("search --sync --onlyvisible --name \"You Win, Congratulation\"");
+    var message = Open("You Win, Congratulation");
+    Assert.Equal("Number of missed shots: " + misses, message.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(message));
     Until(() => !Xdotool("search --onlyvisible --name \"You Win, Congratulation\" windowfocus --sync key Return"));
     Assert.False(game.Join(500));
-    var window = Application.OpenForms.Cast<Form>().Single(form => form.Text == "Graphics Window");
+    var window = Open("Graphics Window");
     window.Invoke((Action) window.Close);
     Assert.True(game.Join(5000));
   }

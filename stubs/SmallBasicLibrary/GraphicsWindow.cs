@@ -61,7 +61,6 @@ namespace Microsoft.SmallBasic.Library
     internal Color Pen = Color.Black;
     internal Primitive LastKey;
     internal SmallBasicCallback KeyDownCallback;
-    internal int Count;
 
     internal Window()
     {

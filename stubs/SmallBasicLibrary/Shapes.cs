@@ -7,6 +7,8 @@ namespace Microsoft.SmallBasic.Library
 
   public static class Shapes
   {
+    private static int count;
+
     public static Primitive AddEllipse(Primitive width, Primitive height) => Add(new Shape(true, width, height, GraphicsWindow.Window.Brush));
 
     public static Primitive AddRectangle(Primitive width, Primitive height) => Add(new Shape(false, width, height, GraphicsWindow.Window.Brush));
@@ -23,7 +25,7 @@ namespace Microsoft.SmallBasic.Library
 
     internal static Primitive Add(Shape shape)
     {
-      var name = "Shape" + Interlocked.Increment(ref GraphicsWindow.Window.Count);
+      var name = "Shape" + Interlocked.Increment(ref count);
       GraphicsWindow.Window.Shapes[name] = shape;
       return name;
     }
