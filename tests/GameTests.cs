@@ -11,6 +11,8 @@ using Xunit;
 // and ends it by winning, so that the next test starts a fresh game.
 public class GameTests
 {
+  private const string Window = "Graphics Window";
+  private const string Message = "You Win, Congratulation";
   private Thread game;
 
   [Fact]
@@ -94,7 +96,7 @@ public class GameTests
 
   private static void Press(string key)
   {
-    Xdotool("search --sync --onlyvisible --name \"Graphics Window\" windowfocus --sync key " + key);
+    Xdotool($"search --sync --onlyvisible --name \"{Window}\" windowfocus --sync key {key}");
     Thread.Sleep(200);
   }
 
@@ -124,12 +126,12 @@ public class GameTests
       Shapes.Move(Field("bullet"), 50, Shapes.GetTop(Field("balloon")) + 15);
       return Field("hitballoon") == "True";
     });
-    Xdotool("search --sync --onlyvisible --name \"You Win, Congratulation\"");
-    var message = Open("You Win, Congratulation");
+    Xdotool($"search --sync --onlyvisible --name \"{Message}\"");
+    var message = Open(Message);
     Assert.Equal("Number of missed shots: " + misses, message.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(message));
-    Until(() => !Xdotool("search --onlyvisible --name \"You Win, Congratulation\" windowfocus --sync key Return"));
+    Until(() => !Xdotool($"search --onlyvisible --name \"{Message}\" windowfocus --sync key Return"));
     Assert.False(game.Join(500));
-    var window = Open("Graphics Window");
+    var window = Open(Window);
     window.Invoke((Action) window.Close);
     Assert.True(game.Join(5000));
   }
