@@ -95,9 +95,11 @@ internal sealed class _SmallBasicProgram
             newbullet = "True";
             missedbullets += 1;
           }
-
-          // After a miss bullet is "", and this Move runs on it anyway.
-          Microsoft.SmallBasic.Library.Shapes.Move(bullet, bulletx - 30, bullety);
+          else
+          {
+            // Only a bullet still in the field is moved; after a miss fire() may already hold a new one.
+            Microsoft.SmallBasic.Library.Shapes.Move(bullet, bulletx - 30, bullety);
+          }
         }
       }
 
