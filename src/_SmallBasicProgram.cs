@@ -97,7 +97,8 @@ internal sealed class _SmallBasicProgram
           }
           else
           {
-            // Only a bullet still in the field is moved; after a miss fire() may already hold a new one.
+            // Only a bullet still in the field is moved; after a miss fire() may already hold a new
+            // one.
             Microsoft.SmallBasic.Library.Shapes.Move(bullet, bulletx - 30, bullety);
           }
         }
