@@ -39,25 +39,25 @@ internal sealed class _SmallBasicProgram
     newbullet = "True";
     hitballoon = "False";
     missedbullets = 0;
-    while (((bool) (Microsoft.SmallBasic.Library.Primitive) (hitballoon == "False")))
+    while ((bool) (hitballoon == "False"))
     {
       y = Microsoft.SmallBasic.Library.Shapes.GetTop(balloon);
       direction = 1;
       // Direction is drawn anew each step: 1 or 2 with equal chance, 2 meaning up.
-      if (((bool) (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.Math.GetRandomNumber(2) == 2)))
+      if ((bool) (Microsoft.SmallBasic.Library.Math.GetRandomNumber(2) == 2))
       {
         direction = -1;
       }
 
       // At the bottom (top 230, field ends 270, balloon 40 high) a downward step is reversed so it
       // cannot leave the box.
-      if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (y >= 230), (Microsoft.SmallBasic.Library.Primitive) (direction == 1))))
+      if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(y >= 230, direction == 1))
       {
         y = 230;
         direction = -1;
       }
 
-      if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (y <= 30), (Microsoft.SmallBasic.Library.Primitive) (direction == -1))))
+      if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(y <= 30, direction == -1))
       {
         // At the top the balloon is placed at 50 and heads down, so its next target is 70.
         y = 50;
@@ -67,15 +67,15 @@ internal sealed class _SmallBasicProgram
       // Animate takes 500 ms while each loop step waits 1000 ms, so the balloon finishes each 20
       // px step before the next GetTop.
       Microsoft.SmallBasic.Library.Shapes.Animate(balloon, 50, y + (20 * direction), 500);
-      if (((bool) (Microsoft.SmallBasic.Library.Primitive) (newbullet == "False")))
+      if ((bool) (newbullet == "False"))
       {
         bulletx = Microsoft.SmallBasic.Library.Shapes.GetLeft(bullet);
         bullety = Microsoft.SmallBasic.Library.Shapes.GetTop(bullet);
         // Hit test: bullet left edge within 10 px before the balloon's left up to 50 px after it
         // (balloon is 40 wide), and likewise vertically.
-        if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (bulletx > (Microsoft.SmallBasic.Library.Shapes.GetLeft(balloon) - 10)), (Microsoft.SmallBasic.Library.Primitive) (bulletx < (Microsoft.SmallBasic.Library.Shapes.GetLeft(balloon) + 50)))))
+        if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(bulletx > (Microsoft.SmallBasic.Library.Shapes.GetLeft(balloon) - 10), bulletx < (Microsoft.SmallBasic.Library.Shapes.GetLeft(balloon) + 50)))
         {
-          if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (bullety > (Microsoft.SmallBasic.Library.Shapes.GetTop(balloon) - 10)), (Microsoft.SmallBasic.Library.Primitive) (bullety < (Microsoft.SmallBasic.Library.Shapes.GetTop(balloon) + 50)))))
+          if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(bullety > (Microsoft.SmallBasic.Library.Shapes.GetTop(balloon) - 10), bullety < (Microsoft.SmallBasic.Library.Shapes.GetTop(balloon) + 50)))
           {
             // The bullet is stepped once more on a hit, so the loop below must not move it again;
             // the hitballoon check keeps that to one move.
@@ -84,11 +84,11 @@ internal sealed class _SmallBasicProgram
           }
         }
 
-        if (((bool) (Microsoft.SmallBasic.Library.Primitive) (hitballoon == "False")))
+        if ((bool) (hitballoon == "False"))
         {
           // A bullet past x 40 has left the field: it is removed, the miss counted, and newbullet
           // reset so fire() may add another.
-          if (((bool) (Microsoft.SmallBasic.Library.Primitive) (bulletx < 40)))
+          if ((bool) (bulletx < 40))
           {
             Microsoft.SmallBasic.Library.Shapes.Remove(bullet);
             bullet = "";
@@ -117,13 +117,13 @@ internal sealed class _SmallBasicProgram
     // Gun and body are moved relative to the body's current top; the gun sits 10 px below it (body
     // 30, gun 40 at start).
     y1 = Microsoft.SmallBasic.Library.Shapes.GetTop(playerbody);
-    if (((bool) (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Down")))
+    if ((bool) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Down"))
     {
       Microsoft.SmallBasic.Library.Shapes.Move(playergun, 480, y1 + 31);
       Microsoft.SmallBasic.Library.Shapes.Move(playerbody, 500, y1 + 21);
     }
 
-    if (((bool) (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Up")))
+    if ((bool) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Up"))
     {
       Microsoft.SmallBasic.Library.Shapes.Move(playergun, 480, y1 - 11);
       Microsoft.SmallBasic.Library.Shapes.Move(playerbody, 500, y1 - 21);
@@ -132,19 +132,19 @@ internal sealed class _SmallBasicProgram
     // These wrap checks run after the Up/Down moves and use y1 from before them, so they override
     // that move: Up at top 40 or less jumps to the bottom (240), Down at 240 or more jumps to the
     // top (30).
-    if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (y1 <= 40), (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Up"))))
+    if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(y1 <= 40, Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Up"))
     {
       Microsoft.SmallBasic.Library.Shapes.Move(playergun, 480, 250);
       Microsoft.SmallBasic.Library.Shapes.Move(playerbody, 500, 240);
     }
 
-    if (((bool) Microsoft.SmallBasic.Library.Primitive.op_And((Microsoft.SmallBasic.Library.Primitive) (y1 >= 240), (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Down"))))
+    if ((bool) Microsoft.SmallBasic.Library.Primitive.op_And(y1 >= 240, Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Down"))
     {
       Microsoft.SmallBasic.Library.Shapes.Move(playergun, 480, 40);
       Microsoft.SmallBasic.Library.Shapes.Move(playerbody, 500, 30);
     }
 
-    if (((bool) (Microsoft.SmallBasic.Library.Primitive) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Space")))
+    if ((bool) (Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Space"))
     {
       fire();
     }
